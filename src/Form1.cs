@@ -19,6 +19,7 @@ namespace бот
         string name = "";
         string fiz = "";
         string fiz_2 = "";
+        string fiz_3 = "";
         string qsn="";
         private readonly ConcurrentDictionary<Tuple<long, string>, string> chatData = new ConcurrentDictionary<Tuple<long, string>, string>();
         public Form1()
@@ -148,6 +149,7 @@ namespace бот
 
                 SetChatValue(msg.Chat.Id, nameof(Last_Name), "");
                 SetChatValue(msg.Chat.Id, nameof(number), "");
+                SetChatValue(msg.Chat.Id, nameof(fiz_3), "");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -393,7 +395,7 @@ namespace бот
             }
             else if (msg.Text == "Производство")
             {
-                string fiz_2 = "Вид деятельности : производство";
+                SetChatValue(msg.Chat.Id, nameof(fiz_3), "\nВид деятельности : производство");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -409,7 +411,7 @@ namespace бот
             }
             else if (msg.Text == "Розничная торговля")
             {
-                string fiz_2 = "Вид деятельности : розничная торговля";
+                SetChatValue(msg.Chat.Id, nameof(fiz_3), "\nВид деятельности : розничная торговля");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -425,7 +427,7 @@ namespace бот
             }
             else if (msg.Text == "Оптовая торговля")
             {
-                string fiz_2 = "Вид деятельности : оптовая торговля";
+                SetChatValue(msg.Chat.Id, nameof(fiz_3), "\nВид деятельности : оптовая торговля");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -441,7 +443,7 @@ namespace бот
             }
             else if (msg.Text == "Услуги")
             {
-                string fiz_2 = "Вид деятельности : услуги";
+                SetChatValue(msg.Chat.Id, nameof(fiz_3), "\nВид деятельности : услуги");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -457,7 +459,7 @@ namespace бот
             }
             else if (msg.Text == "Транспорт")
             {
-                string fiz_2 = "Вид деятельности : транспорт";
+                SetChatValue(msg.Chat.Id, nameof(fiz_3), "\nВид деятельности : транспорт");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -473,7 +475,7 @@ namespace бот
             }
             else if (msg.Text == "Прочее")
             {
-                string fiz_2 = "Вид деятельности : прочее";
+                SetChatValue(msg.Chat.Id, nameof(fiz_3), "\nВид деятельности : прочее");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -584,7 +586,7 @@ namespace бот
                 
 
                 long chatId = msg.Chat.Id;
-                await BOT.SendTextMessageAsync(1240182890,GetChatValue(chatId, nameof(fiz))+"\n"+GetChatValue(chatId, nameof(fiz_2)) + "\nВопрос клиента : "+GetChatValue(chatId, nameof(qsn))+ "\nКлиент : @" + msg.Chat.Username+"\nИмя клиента : "+GetChatValue(chatId, nameof(Last_Name))+"\nНомер телефона : "+GetChatValue(chatId, nameof(number)));
+                await BOT.SendTextMessageAsync(1240182890,GetChatValue(chatId, nameof(fiz))+"\n"+GetChatValue(chatId, nameof(fiz_2)) + GetChatValue(chatId, nameof(fiz_3)) + "\nВопрос клиента : "+GetChatValue(chatId, nameof(qsn))+ "\nКлиент : @" + msg.Chat.Username+"\nИмя клиента : "+GetChatValue(chatId, nameof(Last_Name))+"\nНомер телефона : "+GetChatValue(chatId, nameof(number)));
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
