@@ -17,10 +17,10 @@ namespace бот
         string Last_Name="";
         public string text="no";
         string name = "";
-        string fiz = "";
-        string fiz_2 = "";
-        string fiz_3 = "";
-        string qsn="";
+        string clientKind = "";
+        string tax = "";
+        string activity = "";
+        string question="";
         private readonly ConcurrentDictionary<Tuple<long, string>, string> chatData = new ConcurrentDictionary<Tuple<long, string>, string>();
         public Form1()
         {
@@ -149,7 +149,7 @@ namespace бот
 
                 SetChatValue(msg.Chat.Id, nameof(Last_Name), "");
                 SetChatValue(msg.Chat.Id, nameof(number), "");
-                SetChatValue(msg.Chat.Id, nameof(fiz_3), "");
+                SetChatValue(msg.Chat.Id, nameof(activity), "");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -201,7 +201,7 @@ namespace бот
             }
             else if (msg.Text == "Физическим лицом")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz), "Клинет является физическим лицом");
+                SetChatValue(msg.Chat.Id, nameof(clientKind), "Клинет является физическим лицом");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -226,7 +226,7 @@ namespace бот
             }
             else if (msg.Text == "Индивидуальным предпринимателем")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz), "Клинет является индивидуальным предпренимателем");
+                SetChatValue(msg.Chat.Id, nameof(clientKind), "Клинет является индивидуальным предпренимателем");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -259,7 +259,7 @@ namespace бот
             }
             else if (msg.Text == "Уплата единого налога")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_2), "Применяемая система налогообложения: уплата единого налога");
+                SetChatValue(msg.Chat.Id, nameof(tax), "Применяемая система налогообложения: уплата единого налога");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -287,7 +287,7 @@ namespace бот
             }
             else if (msg.Text == "Общая система (подоходный налог)")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_2), "Применяемая система налогообложения: общая система (подоходный налог)");
+                SetChatValue(msg.Chat.Id, nameof(tax), "Применяемая система налогообложения: общая система (подоходный налог)");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -314,7 +314,7 @@ namespace бот
             }
             else if (msg.Text == "УСН (без НДС)")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_2), "Применяемая система налогообложения: упрощенная система налогообложения (без НДС)");
+                SetChatValue(msg.Chat.Id, nameof(tax), "Применяемая система налогообложения: упрощенная система налогообложения (без НДС)");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -341,7 +341,7 @@ namespace бот
             }
             else if (msg.Text == "УСН (с НДС)")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_2), "Применяемая система налогообложения: упрощенная система налогообложения (с НДС)");
+                SetChatValue(msg.Chat.Id, nameof(tax), "Применяемая система налогообложения: упрощенная система налогообложения (с НДС)");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -368,7 +368,7 @@ namespace бот
             }
             else if (msg.Text == "Прочее (ремесленник, самозанятый)")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_2), "Применяемая система налогообложения : прочее ");
+                SetChatValue(msg.Chat.Id, nameof(tax), "Применяемая система налогообложения : прочее ");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -395,7 +395,7 @@ namespace бот
             }
             else if (msg.Text == "Производство")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_3), "\nВид деятельности : производство");
+                SetChatValue(msg.Chat.Id, nameof(activity), "\nВид деятельности : производство");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -411,7 +411,7 @@ namespace бот
             }
             else if (msg.Text == "Розничная торговля")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_3), "\nВид деятельности : розничная торговля");
+                SetChatValue(msg.Chat.Id, nameof(activity), "\nВид деятельности : розничная торговля");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -427,7 +427,7 @@ namespace бот
             }
             else if (msg.Text == "Оптовая торговля")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_3), "\nВид деятельности : оптовая торговля");
+                SetChatValue(msg.Chat.Id, nameof(activity), "\nВид деятельности : оптовая торговля");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -443,7 +443,7 @@ namespace бот
             }
             else if (msg.Text == "Услуги")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_3), "\nВид деятельности : услуги");
+                SetChatValue(msg.Chat.Id, nameof(activity), "\nВид деятельности : услуги");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -459,7 +459,7 @@ namespace бот
             }
             else if (msg.Text == "Транспорт")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_3), "\nВид деятельности : транспорт");
+                SetChatValue(msg.Chat.Id, nameof(activity), "\nВид деятельности : транспорт");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -475,7 +475,7 @@ namespace бот
             }
             else if (msg.Text == "Прочее")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_3), "\nВид деятельности : прочее");
+                SetChatValue(msg.Chat.Id, nameof(activity), "\nВид деятельности : прочее");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -491,7 +491,7 @@ namespace бот
             }
             else if (msg.Text == "Юридическим лицом")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz), "Клинет является юридическим лицом");
+                SetChatValue(msg.Chat.Id, nameof(clientKind), "Клинет является юридическим лицом");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -518,7 +518,7 @@ namespace бот
             }
             else if (msg.Text == "Подоходного налога")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_2), "Клиент хочет консультацию по вопросу начисления и уплаты : подоходного налога");
+                SetChatValue(msg.Chat.Id, nameof(tax), "Клиент хочет консультацию по вопросу начисления и уплаты : подоходного налога");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -534,7 +534,7 @@ namespace бот
             }
             else if (msg.Text == "Налога на недвижимость")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_2), "Клиент хочет консультацию по вопросу начисления и уплаты : налога на недвижимость");
+                SetChatValue(msg.Chat.Id, nameof(tax), "Клиент хочет консультацию по вопросу начисления и уплаты : налога на недвижимость");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -550,7 +550,7 @@ namespace бот
             }
             else if (msg.Text == "Земельного налога")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_2), "Клиент хочет консультацию по вопросу начисления и уплаты : земельного налога");
+                SetChatValue(msg.Chat.Id, nameof(tax), "Клиент хочет консультацию по вопросу начисления и уплаты : земельного налога");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -567,7 +567,7 @@ namespace бот
             }
             else if (msg.Text == "Другое")
             {
-                SetChatValue(msg.Chat.Id, nameof(fiz_2), "Клиент хочет консультацию по вопросу начисления и уплаты : чего то другого");
+                SetChatValue(msg.Chat.Id, nameof(tax), "Клиент хочет консультацию по вопросу начисления и уплаты : чего то другого");
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -586,7 +586,7 @@ namespace бот
                 
 
                 long chatId = msg.Chat.Id;
-                await BOT.SendTextMessageAsync(1240182890,GetChatValue(chatId, nameof(fiz))+"\n"+GetChatValue(chatId, nameof(fiz_2)) + GetChatValue(chatId, nameof(fiz_3)) + "\nВопрос клиента : "+GetChatValue(chatId, nameof(qsn))+ "\nКлиент : @" + msg.Chat.Username+"\nИмя клиента : "+GetChatValue(chatId, nameof(Last_Name))+"\nНомер телефона : "+GetChatValue(chatId, nameof(number)));
+                await BOT.SendTextMessageAsync(1240182890,GetChatValue(chatId, nameof(clientKind))+"\n"+GetChatValue(chatId, nameof(tax)) + GetChatValue(chatId, nameof(activity)) + "\nВопрос клиента : "+GetChatValue(chatId, nameof(question))+ "\nКлиент : @" + msg.Chat.Username+"\nИмя клиента : "+GetChatValue(chatId, nameof(Last_Name))+"\nНомер телефона : "+GetChatValue(chatId, nameof(number)));
                 ReplyKeyboardMarkup am = new ReplyKeyboardMarkup();
                 am.Keyboard = new[]
                 {
@@ -651,7 +651,7 @@ namespace бот
                         SetChatValue(chatId, nameof(number), msg.Text);
                     }else
                     {
-                        SetChatValue(chatId, nameof(qsn), msg.Text);
+                        SetChatValue(chatId, nameof(question), msg.Text);
                     }
                 }
             }
