@@ -659,7 +659,7 @@ namespace бот
         }
         private void button1_Click(object sender, EventArgs e)
         {
-            button1.Text = text.ToString();
+            button1.Text = text;
         }
 
         private string GetChatValue(long chatId, string key)
